@@ -1,5 +1,7 @@
+using System;
 using System.Collections;
 using System.Text;
+using System.Threading;
 using UniRx;
 using UnityEngine;
 

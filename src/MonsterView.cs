@@ -36,7 +36,7 @@ public class MonsterView : ViewBase {
 
     public double maxHp;
 
-    public IObservable<Unit> FadeOut()
+    public IObservable<UniRx.Unit> FadeOut()
     {
         return Observable.FromCoroutine(Fade);
     }
