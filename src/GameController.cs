@@ -23,6 +23,9 @@ public class GameController : MonoBehaviour {
     void Awake() {
         Application.runInBackground = true;
 
+        if (ResetSaveData)
+            PlayerPrefs.DeleteAll();
+
         GameDataLoader.Load()
             .Subscribe(Init, LoadingError);
     }
@@ -82,6 +85,7 @@ public class GameController : MonoBehaviour {
             var unit = Model.Units.First(i=>i.Id == unitView.Id);
             unitView.OnBuy.Subscribe(OnBuyIndustry);
             unitView.OnInstantProcess.Subscribe(OnInstantProcessUnit);
+            unitView.OnUseAbility.Subscribe(a => OnUseAbility(a.Item1, a.Item2));
 
             var abilityViews = unitView.GetComponentsInChildren<AbilityView>();
             foreach(var abilityView in abilityViews) {
@@ -133,6 +137,8 @@ public class GameController : MonoBehaviour {
         // Off line accumulation. Grant xp to player (and 10% that amount in "copper" representing
         // money collected from enemy "up" kills while off line.
         var ol = Model.OfflineAccumulation;
+        if (SecondsOfflineOverride >= 0)
+            ol.LastTimeOffline = SecondsOfflineOverride;
         // Only absences longer than MinAccumulationTime pay out.
         if(ol.LastTimeOffline > ol.MinAccumulationTime) {
             // This is an arbitrary metric, but basic idea is that gains increase with square

@@ -91,6 +91,8 @@ public class ViewModelAdaptor : MonoBehaviour
 
         // UNITS 
 
+        var background = FindObjectOfType<BackgroundAnimationDriver>();
+
         // Populate all of the unit UI bits
         foreach(var unitView in FindObjectsOfType<UnitView>())
         {
@@ -136,6 +138,8 @@ public class ViewModelAdaptor : MonoBehaviour
             {
                 soundPlayer.PlayRandomSound("LevelUp");
             });
+
+            unit.CurrentCount.Subscribe(a => background.AddDigger(model.Units.Sum(u => u.CurrentCount.Value)));
 
             unit.OnAchievementEarned.Subscribe(a => 
             {
@@ -218,6 +222,17 @@ public class ViewModelAdaptor : MonoBehaviour
                 {
                     view.Txt_CurrentMoney.text = CopperConverter(a,false,true);
                 });
+            }
+
+            foreach(var overviewUI in FindObjectsOfType<AchievementOverviewUI>())
+            {
+                var unit = model.Units.First(u => u.Id == overviewUI.IndustryId);
+
+                foreach(var achievement in unit.Achievements)
+                {
+                    Image pip = overviewUI.AddAchievement();
+                    achievement.Unlocked.Subscribe(u => pip.color = AchievementPipColor(achievement.Type, u));
+                }
             }
 
             // Optional bit so we can view them in the designer when fuckin around.
