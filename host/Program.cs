@@ -49,7 +49,7 @@ public static class Host
     public static string Click(string path)
     {
         var target = Find(path);
-        var button = target == null ? null : target.GetComponent<Selectable>();
+        var button = target == null || !target.activeInHierarchy ? null : target.GetComponent<Selectable>();
         if (button == null) return "Nothing to click at " + path;
         if (!Interactable(button)) return path + " is not interactable";
         if (button is Toggle) ((Toggle)button).isOn = !((Toggle)button).isOn;
@@ -60,8 +60,7 @@ public static class Host
     public static string Screen()
     {
         var screen = new StringBuilder();
-        var roots = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null);
-        foreach (var t in roots.SelectMany(Tree).Where(t => t.gameObject.activeInHierarchy && Visible(t)))
+        foreach (var t in Roots().SelectMany(Tree).Where(t => t.gameObject.activeInHierarchy && Visible(t)))
         {
             var state = new List<string>();
             var text = t.GetComponent<Text>();
@@ -88,9 +87,11 @@ public static class Host
 
     public static GameObject Find(string path)
     {
-        var found = UnityEngine.Object.FindObjectsOfType<Transform>().FirstOrDefault(t => Path(t) == path);
+        var found = Roots().SelectMany(Tree).FirstOrDefault(t => Path(t) == path);
         return found == null ? null : found.gameObject;
     }
+
+    static IEnumerable<Transform> Roots() { return UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null); }
 
     static IEnumerable<Transform> Tree(Transform t) { return new[] { t }.Concat(t.Cast<Transform>().SelectMany(Tree)); }
 

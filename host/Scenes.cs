@@ -64,6 +64,15 @@ public static class Scenes
         var timePlayed = Node("TimePlayed", vma.HUDView.transform).AddComponent<TimePlayedUI>();
         timePlayed.Txt_TimePlayed = Label("Txt_TimePlayed", timePlayed.transform);
         BuildBackground(canvas);
+        vma.ToastView = Node("Toast", canvas).AddComponent<ToastView>();
+        vma.ToastView.Txt_Title = Label("Txt_Title", vma.ToastView.transform);
+        vma.ToastView.Txt_Desc = Label("Txt_Desc", vma.ToastView.transform);
+        vma.ToastView.TimeToRaise = 0.5f;
+        vma.ToastView.TimeToStayUp = 3f;
+        vma.ToastView.lowerPosition = new Vector2(0, -200);
+        vma.ToastView.upperPosition = new Vector2(0, 20);
+        ((RectTransform)vma.ToastView.transform).anchoredPosition = vma.ToastView.lowerPosition;
+        vma.ToastView.gameObject.AddComponent<MoveToFront>();
 
         var currencies = Node("Currencies", canvas).transform;
         foreach (var currency in model.Currencies)
@@ -84,16 +93,6 @@ public static class Scenes
         vma.DamageEffectsView.DamageEffectPrefab = damage;
 
         BuildSideMenu(canvas, model);
-
-        vma.ToastView = Node("Toast", canvas).AddComponent<ToastView>();
-        vma.ToastView.Txt_Title = Label("Txt_Title", vma.ToastView.transform);
-        vma.ToastView.Txt_Desc = Label("Txt_Desc", vma.ToastView.transform);
-        vma.ToastView.TimeToRaise = 0.5f;
-        vma.ToastView.TimeToStayUp = 3f;
-        vma.ToastView.lowerPosition = new Vector2(0, -200);
-        vma.ToastView.upperPosition = new Vector2(0, 20);
-        ((RectTransform)vma.ToastView.transform).anchoredPosition = vma.ToastView.lowerPosition;
-        vma.ToastView.gameObject.AddComponent<MoveToFront>();
     }
 
     static Dungeon BuildDungeon(AudioMixer mixer, IdleRpgModel model)

@@ -259,9 +259,10 @@ namespace UnityEngine
             }
             var all = new List<GameObject>();
             Walk(go, all.Add);
-            all.ForEach(g => g.GetComponents<Component>().ToList().ForEach(c => Dispose(c, g.activeInHierarchy)));
-            go.transform.parent = null;
+            var active = all.Where(g => g.activeInHierarchy).ToList();
             all.ForEach(g => { g.destroyed = true; Objects.Remove(g); });
+            all.ForEach(g => g.components.ToList().ForEach(c => Dispose(c, active.Contains(g))));
+            if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
         }
 
         static void Dispose(Component c, bool active)
