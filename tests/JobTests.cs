@@ -11,11 +11,6 @@ public class JobTests
     const string Warrior = "Canvas/Units/warrior/";
     const string Slash = Warrior + "ability_01/Btn_Ability";
 
-    static void KillEnemy(Play play)
-    {
-        play.Currency("damage").Add(play.Model.CurrentEnemy.StartingHitPoints.Value);
-    }
-
     [Fact]
     public void Splash_FadesIn_LoadsTheGame_AndRemovesItself()
     {
@@ -71,7 +66,7 @@ public class JobTests
         {
             var enemy = play.Model.CurrentEnemy;
             double experience = enemy.GetExperience(), treasure = enemy.GetTreasure();
-            KillEnemy(play);
+            play.KillEnemy();
             Assert.False(enemy.IsAlive.Value);
             Assert.Equal(1, play.Model.EnemiesDefeated.Value);
             Assert.Equal(experience, play.Currency("xp").Amount.Value, 9);
@@ -95,7 +90,7 @@ public class JobTests
         {
             for (int i = 0; i < 5; i++)
             {
-                KillEnemy(play);
+                play.KillEnemy();
                 Engine.Run(0.6f);
             }
             var ability = play.Unit("warrior").Abilities[0];
@@ -236,6 +231,8 @@ public class JobTests
             Engine.Run(0.8f);
             Assert.Equal(0f, bar.fillAmount);
             Assert.False(ability.Cooling);
+            play.Click(Warrior + "Btn_Portrait");
+            Assert.True(ability.Cooling);
             Assert.False(Host.Find(Warrior + "ability_02/Btn_Ability").GetComponent<Button>().interactable);
         }
     }
@@ -253,7 +250,7 @@ public class JobTests
             play.Click(Warrior + "Btn_Buy");
             play.Click("Canvas/SideMenu/Btn_Store");
             play.Click("Canvas/Store/warrior/ability_01/warrior_sharpen/Btn_BuyUpgrade");
-            KillEnemy(play);
+            play.KillEnemy();
             Engine.Run(9f);
             Assert.Contains("Saving!", play.Log.ToString());
             level = play.Model.CurrentEnemy.CurrentLevel.Value;

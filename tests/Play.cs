@@ -34,6 +34,8 @@ public sealed class Play : IDisposable
     public Unit Unit(string id) { return Model.Units.First(u => u.Id == id); }
     public Currency Currency(string id) { return Model.Currencies.First(c => c.Id == id); }
 
+    public void KillEnemy() { Currency("damage").Add(Model.CurrentEnemy.StartingHitPoints.Value); }
+
     public void Click(string path) { Assert.StartsWith("Clicked", Host.Click(path)); }
 
     public bool Visible(string path) { return Host.Screen().Split('\n').Any(l => l.StartsWith(path + " ")); }
