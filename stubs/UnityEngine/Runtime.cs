@@ -10,15 +10,14 @@ namespace UnityEngine
 {
     public static class Time
     {
-        internal static double now, fixedNow, levelLoaded;
+        internal static double now, fixedNow;
         public static float time { get { return (float)now; } }
         public static float deltaTime { get; internal set; }
         public static float unscaledTime { get { return (float)now; } }
         public static float unscaledDeltaTime { get { return deltaTime; } }
         public static float fixedTime { get { return (float)fixedNow; } }
         public static float fixedDeltaTime = 0.02f;
-        public static float realtimeSinceStartup { get { return (float)now; } }
-        public static float timeSinceLevelLoad { get { return (float)(now - levelLoaded); } }
+        public static float timeSinceLevelLoad { get { return (float)now; } }
         public static int frameCount { get; internal set; }
     }
 
@@ -33,7 +32,6 @@ namespace UnityEngine
     public static class Application
     {
         public static bool runInBackground;
-        public static bool isPlaying = true;
 
         public static AsyncOperation LoadLevelAdditiveAsync(string levelName)
         {
