@@ -233,4 +233,65 @@ public class RulesTests
         store.OnClick_PageSelect(0);
         Assert.Equal(new[] { 0, 2, 0 }, pages);
     }
+
+    [Fact]
+    public void IndustryView_ShowsItsRevealState_AndEasesOrSnapsItsProgress()
+    {
+        Engine.Reset();
+        var industry = new GameObject("Industry").AddComponent<IndustryView>();
+        industry.Img_Industry = industry.gameObject.AddComponent<Image>();
+        industry.IndustrySprite = new Sprite();
+        industry.UnknownSprite = new Sprite();
+        industry.SetState(RevealState.Unknown);
+        Assert.Same(industry.UnknownSprite, industry.Img_Industry.sprite);
+        industry.SetState(RevealState.Revealed);
+        Assert.Same(industry.IndustrySprite, industry.Img_Industry.sprite);
+        Assert.Equal(1f, industry.GetComponent<CanvasGroup>().alpha);
+        industry.SetState(RevealState.Hidden);
+        Assert.Equal(0f, industry.GetComponent<CanvasGroup>().alpha);
+
+        industry.Bar_Progress = new GameObject("Bar").AddComponent<Slider>();
+        industry.Progress = 0.4f;
+        Assert.Equal(0f, industry.Bar_Progress.value);
+        Engine.Frame();
+        Assert.Equal(0.3f, industry.Bar_Progress.value, 5);
+        industry.Progress = 0.95f;
+        Assert.Equal(0.95f, industry.Bar_Progress.value);
+    }
+
+    [Fact]
+    public void UpgradeProgressBar_TakesTheNextPowerOfTenAsItsMaximum()
+    {
+        Engine.Reset();
+        var bar = new GameObject("Upgrade").AddComponent<UpgradeProgressBar>();
+        bar.Bar_Progress = bar.gameObject.AddComponent<Slider>();
+        var steps = new[] { 9.9, 10, 250, 9999, 1e6 };
+        var maxima = steps.Select(v => { bar.ValueChanged(v); return bar.Bar_Progress.maxValue; });
+        Assert.Equal(new[] { 10f, 100f, 1000f, 10000f, 100000f }, maxima);
+    }
+
+    [Fact]
+    public void CityView_FillsByDestroyedPopulation_StepsItsArtForward_AndPlaysTheAttackOnce()
+    {
+        Engine.Reset();
+        var city = new GameObject("City").AddComponent<CityView>();
+        city.Bar_Progress = new GameObject("Bar").AddComponent<Slider>();
+        var background = city.Bar_Progress.gameObject.AddComponent<Image>();
+        city.Bar_Progress.fillRect = new GameObject("Fill").AddComponent<RectTransform>();
+        var foreground = city.Bar_Progress.fillRect.gameObject.AddComponent<Image>();
+        city.CityDisplayLevels = new[] { 0, 1000, 5000 }.Select(p => new CityDisplayLevel { Population = p, CityBackground = new Sprite(), CityForeground = new Sprite() }).ToArray();
+        city.StartingPopulation = 2000;
+        Assert.Same(city.CityDisplayLevels[0].CityBackground, background.sprite);
+        city.StartingPopulation = 8000;
+        Assert.Same(city.CityDisplayLevels[1].CityForeground, foreground.sprite);
+
+        city.AttackEffect = new GameObject("Nom").AddComponent<RectTransform>();
+        city.AttackEffect.gameObject.AddComponent<Animator>();
+        city.AttackEffect.gameObject.SetActive(false);
+        city.DestroyedPopulation = 2000;
+        Assert.Equal(0.25f, city.Bar_Progress.value);
+        Assert.True(city.AttackEffect.gameObject.activeSelf);
+        Engine.Run(1f);
+        Assert.False(city.AttackEffect.gameObject.activeSelf);
+    }
 }
