@@ -38,7 +38,7 @@ public static class Host
             case "": break;
             case "wait": Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture)); break;
             case "click": Console.WriteLine(Click(words[1])); break;
-            case "type": Find(words[1]).GetComponent<InputField>().text = words.Length > 2 ? words[2] : ""; break;
+            case "type": Console.WriteLine(Type(words[1], words.Length > 2 ? words[2] : "")); break;
             case "screen": Console.Write(Screen()); break;
             case "quit": return false;
             default: Console.WriteLine("Commands: wait SECONDS, click PATH, type PATH TEXT, screen, quit"); break;
@@ -55,6 +55,15 @@ public static class Host
         if (button is Toggle) ((Toggle)button).isOn = !((Toggle)button).isOn;
         else ((Button)button).onClick.Invoke();
         return "Clicked " + path;
+    }
+
+    public static string Type(string path, string text)
+    {
+        var target = Find(path);
+        var field = target == null ? null : target.GetComponent<InputField>();
+        if (field == null) return "No input field at " + path;
+        field.text = text;
+        return "Typed into " + path;
     }
 
     public static string Screen()

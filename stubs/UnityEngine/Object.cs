@@ -20,8 +20,6 @@ namespace UnityEngine
 
         public static bool operator !=(Object a, Object b) { return !(a == b); }
 
-        public override string ToString() { return name; }
-
         public static void Destroy(Object obj, float t = 0f) { Engine.Destroy(obj, t); }
 
         public static void DontDestroyOnLoad(Object target) { }
