@@ -99,8 +99,7 @@ public static class Scenes
     {
         var dungeon = new GameObject("Dungeon").AddComponent<Dungeon>();
         var t = dungeon.transform;
-        dungeon.Monsters = new[] { new GameObject("MonsterSprite").AddComponent<SpriteRenderer>() }.ToList();
-        dungeon.Monsters[0].transform.SetParent(t);
+        dungeon.Monsters = new List<SpriteRenderer> { Child("MonsterSprite", t).AddComponent<SpriteRenderer>() };
         dungeon.EffectOrigin = Child("EffectOrigin", t).transform;
         dungeon.DungeonCam = Child("Camera", t);
         dungeon.DungeonCam.transform.localPosition = new Vector3(0, 2, -10);

@@ -54,7 +54,6 @@ namespace UnityEngine
         {
             Time.frameCount++;
             Time.now += 1d / 60d;
-            Time.deltaTime = 1f / 60f;
             foreach (var b in toStart.ToList())
             {
                 if (b.destroyed || !b.enabled || !b.gameObject.activeInHierarchy) continue;
@@ -114,6 +113,7 @@ namespace UnityEngine
         internal static List<Behaviour> ActiveBehaviours(GameObject go)
         {
             var list = new List<Behaviour>();
+            if (Loading) return list;
             Walk(go, g => { if (g.activeInHierarchy) list.AddRange(g.GetComponents<Behaviour>()); });
             return list;
         }

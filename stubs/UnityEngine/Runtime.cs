@@ -12,7 +12,7 @@ namespace UnityEngine
     {
         internal static double now, fixedNow;
         public static float time { get { return (float)now; } }
-        public static float deltaTime { get; internal set; }
+        public static float deltaTime { get { return 1f / 60f; } }
         public static float unscaledTime { get { return (float)now; } }
         public static float unscaledDeltaTime { get { return deltaTime; } }
         public static float fixedTime { get { return (float)fixedNow; } }
