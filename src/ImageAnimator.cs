@@ -46,6 +46,12 @@ public class ImageAnimator : MonoBehaviour
         }
     }
 
+    void OnDisable()
+    {
+        // Disabling stops the coroutine, so playback is no longer running.
+        running = false;
+    }
+
     public void Play()
     {
         // The guard relies on running, which becomes true only once the coroutine begins.

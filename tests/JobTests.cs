@@ -375,13 +375,16 @@ public class JobTests
             Assert.True(Host.Find("Canvas/Background/Digger2").activeSelf);
 
             var arms = new[] { "Arm1", "Arm2" }.Select(a => Host.Find("Canvas/Background/" + a).GetComponent<Image>()).ToArray();
-            bool wiggled = false;
+            var digger = Host.Find("Canvas/Background/Digger2").GetComponent<Image>();
+            bool wiggled = false, dug = false;
             for (int frame = 0; frame < 1800; frame++)
             {
                 Engine.Frame();
                 wiggled |= arms.Any(a => a.sprite != null && a.sprite.name != "wiggle1");
+                dug |= digger.sprite != null && digger.sprite.name != "dig1";
             }
             Assert.True(wiggled);
+            Assert.True(dug);
             Assert.Equal("T: 0.01h", Play.Text("Canvas/HUD/TimePlayed/Txt_TimePlayed"));
             var canvas = Host.Find("Canvas").transform;
             Assert.Equal("Toast", canvas.GetChild(canvas.childCount - 1).name);
