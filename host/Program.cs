@@ -3,7 +3,8 @@
 //   wait SECONDS      runs that much game time (60 frames a second)
 //   click PATH        presses the button or toggle at that object path, when it is interactable
 //   type PATH TEXT    fills the input field at that path
-//   screen            prints every visible text, bar, image and button state, by path
+//   screen            prints every visible text, bar, image and button state, and where a moved
+//                     panel stands, by path
 //   quit              quits (so does the end of the input)
 // Options: --reset sets GameController.ResetSaveData; --offline SECONDS sets SecondsOfflineOverride.
 using System;
@@ -89,6 +90,8 @@ public static class Host
             if (selectable is Button) state.Add(Interactable(selectable) ? "button" : "button, disabled");
             if (selectable is Toggle) state.Add(((Toggle)selectable).isOn ? "toggle on" : "toggle off");
             if (selectable is InputField) state.Add("input \"" + ((InputField)selectable).text + "\"");
+            var rect = t as RectTransform;
+            if (rect != null && !rect.anchoredPosition.Equals(Vector2.zero)) state.Add(string.Format(CultureInfo.InvariantCulture, "at ({0:0.0}, {1:0.0})", rect.anchoredPosition.x, rect.anchoredPosition.y));
             if (state.Count > 0) screen.AppendLine(Path(t) + " " + string.Join(", ", state));
         }
         return screen.ToString();

@@ -137,6 +137,12 @@ public class JobTests
             Assert.Equal("The attack power of your Warrior is x2", Play.Text("Canvas/Toast/Txt_Desc"));
             Assert.Contains("Sound: Achievement clip", play.Log.ToString());
             Assert.Equal("11", Play.Text(Warrior + "ability_01/Txt_Strength"));
+            Engine.Run(0.6f);
+            Assert.Contains("Canvas/Toast at (0.0, 20.0)", Host.Screen());
+            Engine.Run(2.8f);
+            Assert.Contains("Canvas/Toast at (0.0, 20.0)", Host.Screen());
+            Engine.Run(0.8f);
+            Assert.Contains("Canvas/Toast at (0.0, -200.0)", Host.Screen());
         }
     }
 
