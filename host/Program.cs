@@ -91,7 +91,7 @@ public static class Host
             if (selectable is Toggle) state.Add(((Toggle)selectable).isOn ? "toggle on" : "toggle off");
             if (selectable is InputField) state.Add("input \"" + ((InputField)selectable).text + "\"");
             var rect = t as RectTransform;
-            if (rect != null && !rect.anchoredPosition.Equals(Vector2.zero)) state.Add(string.Format(CultureInfo.InvariantCulture, "at ({0:0.0}, {1:0.0})", rect.anchoredPosition.x, rect.anchoredPosition.y));
+            if (rect != null && !rect.anchoredPosition.Equals(Vector2.zero)) state.Add("at " + rect.anchoredPosition);
             if (state.Count > 0) screen.AppendLine(Path(t) + " " + string.Join(", ", state));
         }
         return screen.ToString();
