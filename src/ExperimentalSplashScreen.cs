@@ -143,7 +143,7 @@ public class ExperimentalSplashScreen : MonoBehaviour {
     Vector2 size = GetComponent<RectTransform>().sizeDelta;
 
     if(fancyWipeDirection == FancyWipeDirection.Random) {
-			fancyWipeDirection = (FancyWipeDirection)Random.Range(0,5);
+			fancyWipeDirection = (FancyWipeDirection)Random.Range(0,4);
 		}
 
     float offsetModifierX = 0, offsetModifierY = 0;
