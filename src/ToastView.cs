@@ -47,6 +47,7 @@ public class ToastView : MonoBehaviour {
             // Restarts the rise from lowerPosition, so the toast jumps down before bouncing back
             // up.
             case State.Lowering:
+                LeanTween.cancel(gameObject);
                 TweenUp();
                 break;
         }

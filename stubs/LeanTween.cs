@@ -85,6 +85,8 @@ public class LeanTween : MonoBehaviour
         return Add(rectTransform.gameObject, rectTransform.anchoredPosition, v => rectTransform.anchoredPosition = v, 0, to, time);
     }
 
+    public static void cancel(GameObject gameObject) { tweens.RemoveAll(t => t.target == gameObject); }
+
     static LTDescr Add(GameObject target, Vector3 from, Action<Vector3> set, int axis, Vector3 to, float time)
     {
         if (runner == null) runner = new GameObject("~LeanTween").AddComponent<LeanTween>();
