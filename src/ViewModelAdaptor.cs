@@ -146,37 +146,35 @@ public class ViewModelAdaptor : MonoBehaviour
                 soundPlayer.PlayRandomSound("Achievement");
             });
 
-            foreach(var ability in unitView.GetComponentsInChildren<AbilityView>())
+            foreach(var abilityView in view.GetComponentsInChildren<AbilityView>())
             {
-                AbilityView subView = ability;
+                Ability ability = unit.Abilities.First(a => a.Id == abilityView.Id);
 
-                Ability abilityView = unit.Abilities.First(a => a.Id == subView.Id);
-
-                if(subView.Txt_Strength != null)
+                if(abilityView.Txt_Strength != null)
                 {
-                    abilityView.CurrentStrength.SubscribeToText(subView.Txt_Strength,
+                    ability.CurrentStrength.SubscribeToText(abilityView.Txt_Strength,
                         v => v.ToString("N0")
                     );
                 }
 
-                if(subView.Btn_Ability != null)
+                if(abilityView.Btn_Ability != null)
                 {
-                    abilityView.Enabled.SubscribeToInteractable(subView.Btn_Ability);
+                    ability.Enabled.SubscribeToInteractable(abilityView.Btn_Ability);
                 }
 
-                if(subView.Img_CooldownBar != null)
+                if(abilityView.Img_CooldownBar != null)
                 {
-                    abilityView.CooldownProgress.Subscribe(v => 
+                    ability.CooldownProgress.Subscribe(v => 
                     {
                         // The cooldown bar drains as progress rises: progress 0 fills the bar and
                         // progress 1 empties it.
-                        subView.Img_CooldownBar.fillAmount = 1f - v;
+                        abilityView.Img_CooldownBar.fillAmount = 1f - v;
                     });
                 }
 
-                abilityView.Enabled.Subscribe(e => 
+                ability.Enabled.Subscribe(e => 
                 {
-                    subView.Showing = e;
+                    abilityView.Showing = e;
                 });
             }
 
