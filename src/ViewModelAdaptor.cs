@@ -94,9 +94,8 @@ public class ViewModelAdaptor : MonoBehaviour
         var background = FindObjectOfType<BackgroundAnimationDriver>();
 
         // Populate all of the unit UI bits
-        foreach(var unitView in FindObjectsOfType<UnitView>())
+        foreach(var view in FindObjectsOfType<UnitView>())
         {
-            var view = unitView;
             // First throws if a view's Id matches no unit, so every UnitView in the scene needs a
             // matching model unit. The same holds for the other First lookups below.
             var unit = model.Units.First(i => i.Id == view.Id);
@@ -195,10 +194,8 @@ public class ViewModelAdaptor : MonoBehaviour
 
 // CHARACTER STORE VIEW
 
-            foreach(var characterStoreView in FindObjectsOfType<CharacterStoreView>())
+            foreach(var view in FindObjectsOfType<CharacterStoreView>())
             {
-                CharacterStoreView view = characterStoreView;
-                
                 var unit = model.Units.First(i => i.Id == view.UnitId);
 
                 Currency xp = model.Currencies.First(c => c.Id == "xp");
@@ -234,10 +231,8 @@ public class ViewModelAdaptor : MonoBehaviour
             }
 
             // Optional bit so we can view them in the designer when fuckin around.
-            foreach(var currView in FindObjectsOfType<CurrencyView>())
+            foreach(var view in FindObjectsOfType<CurrencyView>())
             {
-                CurrencyView view = currView;
-
                 Currency curr = model.Currencies.First(c => c.Id == view.CurrencyId);
 
                 SmoothDouble sd = new SmoothDouble(0.45d,curr.Amount.Value);
@@ -265,8 +260,6 @@ public class ViewModelAdaptor : MonoBehaviour
             // here. With several ToastViews the same toast is raised several times.
             foreach(var toastView in FindObjectsOfType<ToastView>())
             {
-                var view = toastView;
-
                 foreach(Unit unit in model.Units)
                 {
                     unit.OnAchievementEarned.Subscribe(a => 
@@ -290,11 +283,9 @@ public class ViewModelAdaptor : MonoBehaviour
                 }
             }
 
-            foreach(var upgradeView in FindObjectsOfType<UpgradeView>())
+            foreach(var view in FindObjectsOfType<UpgradeView>())
             {
-                UpgradeView view = upgradeView;
-
-                UnitUpgrade upgrade = searchableUpgrades.First(u => u.Id == upgradeView.UpgradeId);
+                UnitUpgrade upgrade = searchableUpgrades.First(u => u.Id == view.UpgradeId);
                 Currency targetCurr = model.Currencies.First(c => c.Id == upgrade.CostCurrencyId);
 
                 view.Txt_UpgradeName.text = upgrade.Name;
@@ -310,10 +301,8 @@ public class ViewModelAdaptor : MonoBehaviour
 
             // MANAGER VIEW
 
-            foreach(var managerView in FindObjectsOfType<ManagerView>())
+            foreach(var view in FindObjectsOfType<ManagerView>())
             {
-                ManagerView view = managerView;
-
                 var unit = model.Units.First(u => u.Id == view.IndustryId);
                 var inputCurr = model.Currencies.First(c => c.Id == unit.InputCurrencyId);
 
@@ -328,10 +317,8 @@ public class ViewModelAdaptor : MonoBehaviour
                 inputCurr.Amount.Subscribe(c => view.Btn_HireManager.interactable = c >= unit.CurrentManagerCost.Value);
             }
 
-            foreach(var unitView in FindObjectsOfType<CurrentUpgradeView>())
+            foreach(var view in FindObjectsOfType<CurrentUpgradeView>())
             {
-                CurrentUpgradeView view = unitView;
-
                 var unit = model.Units.First(u => u.Id == view.UnitId);
                 var ability = unit.Abilities.First(a => a.Id == view.AbilityId);
                 // An ability with no AbilityUnlock achievement is treated as never locked.
