@@ -50,16 +50,15 @@ public class Unit
         CurrentManagerCost = new DoubleReactiveProperty(InitialManagerCost);
         IsManaged = new BoolReactiveProperty(StartManaged);
 
-        foreach (Ability oneAbility in Abilities)
+        foreach (Ability ability in Abilities)
         {
-            Ability curAbility = oneAbility;
-            oneAbility.Init();
-            oneAbility.OnAbilityActivated
+            ability.Init();
+            ability.OnAbilityActivated
                 .Subscribe(OnAbilityActivated);
             // Clears any upgrade state left on the ability before the first not-yet-active upgrade
             // becomes the next one.
-            curAbility.CurrentUpgrade.Value = null;
-            curAbility.NextUpgrade.Value = curAbility.Upgrades.FirstOrDefault(u => !u.IsActive.Value);
+            ability.CurrentUpgrade.Value = null;
+            ability.NextUpgrade.Value = ability.Upgrades.FirstOrDefault(u => !u.IsActive.Value);
         }
 
         UpdateCurrentValues();
@@ -78,31 +77,30 @@ public class Unit
         CurrentManagerCost = new DoubleReactiveProperty(InitialManagerCost);
         IsManaged = new BoolReactiveProperty(StartManaged);
 
-        foreach (Ability oneAbility in Abilities)
+        foreach (Ability ability in Abilities)
         {
-            Ability curAbility = oneAbility;
             // First throws if the save has no entry for this ability, so adding an ability needs a
             // matching save entry.
-            AbilitySaveData abilitySave = saveData.Abilities.First(a => a.Id == oneAbility.Id);
-            curAbility.Init(abilitySave);
-            curAbility.OnAbilityActivated
+            AbilitySaveData abilitySave = saveData.Abilities.First(a => a.Id == ability.Id);
+            ability.Init(abilitySave);
+            ability.OnAbilityActivated
                 .Subscribe(OnAbilityActivated);
 
             // Everything up to and including the saved upgrade is marked active. FindIndex returns
             // -1 for an unknown id, which makes the indexer throw.
             if (abilitySave.CurrentUpgradeId != string.Empty)
             {
-                int indToUpgrade = curAbility.Upgrades.FindIndex(a => a.Id == abilitySave.CurrentUpgradeId);
-                curAbility.CurrentUpgrade.Value = curAbility.Upgrades[indToUpgrade];
-                if (indToUpgrade < curAbility.Upgrades.Count - 1)
+                int indToUpgrade = ability.Upgrades.FindIndex(a => a.Id == abilitySave.CurrentUpgradeId);
+                ability.CurrentUpgrade.Value = ability.Upgrades[indToUpgrade];
+                if (indToUpgrade < ability.Upgrades.Count - 1)
                 {
-                    curAbility.NextUpgrade.Value = curAbility.Upgrades[indToUpgrade + 1];
+                    ability.NextUpgrade.Value = ability.Upgrades[indToUpgrade + 1];
                 }
-                curAbility.Upgrades.GetRange(0, indToUpgrade + 1).ForEach(u => u.IsActive.Value = true);
+                ability.Upgrades.GetRange(0, indToUpgrade + 1).ForEach(u => u.IsActive.Value = true);
             }
             // This overwrites the NextUpgrade set above and uses the first upgrade that is still
             // inactive.
-            curAbility.NextUpgrade.Value = curAbility.Upgrades.FirstOrDefault(u => !u.IsActive.Value);
+            ability.NextUpgrade.Value = ability.Upgrades.FirstOrDefault(u => !u.IsActive.Value);
         }
 
         UpdateCurrentValues();
