@@ -76,19 +76,19 @@ public class Dungeon : MonoBehaviour {
 
         // At most 15 coins per denomination keeps large rewards from spawning too many objects.
         for (int i = 0; i < Mathf.Min(cop, 15); i++) {
-            var e = Instantiate(CopperPrefab, EffectOrigin.position, Quaternion.identity);
+            Instantiate(CopperPrefab, EffectOrigin.position, Quaternion.identity);
         }
 
         for (int i = 0; i < Mathf.Min(sil, 15); i++) {
-            var e = Instantiate(SilverPrefab, EffectOrigin.position, Quaternion.identity);
+            Instantiate(SilverPrefab, EffectOrigin.position, Quaternion.identity);
         }
 
         for (int i = 0; i < Mathf.Min(gol, 15); i++) {
-            var e = Instantiate(GoldPrefab, EffectOrigin.position, Quaternion.identity);
+            Instantiate(GoldPrefab, EffectOrigin.position, Quaternion.identity);
         }
 
         for (int i = 0; i < Mathf.Min(pla, 15); i++) {
-            var e = Instantiate(PlatinumPrefab, EffectOrigin.position, Quaternion.identity);
+            Instantiate(PlatinumPrefab, EffectOrigin.position, Quaternion.identity);
         }
     }
 
