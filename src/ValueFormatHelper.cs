@@ -10,12 +10,12 @@ public static class ValueFormatHelper
 
     public static string FormatDistance(double dist)
     {
-        return (dist).ToString("N1") + " m";
+        return dist.ToString("N1") + " m";
     }
 
     public static string FormatVelocity(double v)
     {
-        return (v).ToString("N2") + " m/s";
+        return v.ToString("N2") + " m/s";
     }
 
 }

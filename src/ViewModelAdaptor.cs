@@ -424,9 +424,9 @@ public class ViewModelAdaptor : MonoBehaviour
     {
         // Depth is whole floors plus the fraction of the current descent, at 8 fathoms per floor.
         // Elevator level 3 with progress 0.5 gives 24 + 4 = 28 fathoms.
-        float fathoms = ((elevatorLevel * FathomsPerFloor)) + (elevatorProgress * FathomsPerFloor);
+        float fathoms = elevatorLevel * FathomsPerFloor + elevatorProgress * FathomsPerFloor;
 
-        return (string.Format("{0} <sub>fathoms",fathoms.ToString("N0")));
+        return string.Format("{0} <sub>fathoms",fathoms.ToString("N0"));
     }
 
     private string CopperConverter(double v, bool concise,bool platinumLine)
@@ -436,10 +436,10 @@ public class ViewModelAdaptor : MonoBehaviour
         // per gold and 100 gold per platinum. For example, 1234567 gives 67 copper, 45 silver, 23
         // gold and 1 platinum. Platinum also wraps at 100, so 100 platinum or more only shows the
         // remainder.
-        int cp = (int)Math.Floor(v % (100d));
-        int sp = (int)Math.Floor((v / (100d)) % (100d));
-        int gp = (int)Math.Floor((v / (10000d)) % (100d));
-        int pp = (int)Math.Floor((v / (1000000d)) % (100d));
+        int cp = (int)Math.Floor(v % 100d);
+        int sp = (int)Math.Floor(v / 100d % 100d);
+        int gp = (int)Math.Floor(v / 10000d % 100d);
+        int pp = (int)Math.Floor(v / 1000000d % 100d);
 
         // Sprites embedded into Helvetica Rounded
         return MoneyString(cp,sp,gp,pp,!concise,platinumLine);
