@@ -13,7 +13,7 @@ public class StoreView : ViewBase
         var gameController = GameObject.FindObjectOfType<GameController>();
 
         gameController.OnGameDataLoaded.Subscribe(Init);
-        storeController.OnSelectedPageChanged.Subscribe(p => UpdateDispayedPage(p));
+        storeController.OnSelectedPageChanged.Subscribe(p => UpdateDisplayedPage(p));
 
     }
 
@@ -23,7 +23,7 @@ public class StoreView : ViewBase
 
     }
 
-    private void UpdateDispayedPage(int p)
+    private void UpdateDisplayedPage(int p)
     {
         for(int i = 0; i < Pages.Length; i++)
         {
